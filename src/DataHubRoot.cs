@@ -81,6 +81,18 @@ namespace FigmaToUnityUiToolKit
             return elements;
         }
 
+        /// <summary>
+        /// ドキュメントの全要素をデータハブに接続する
+        /// </summary>
+        protected sealed override void OnEnableProc()
+        {
+            base.OnEnableProc();
+            foreach (var element in GetAllElements())
+            {
+                SetProvider(element);
+            }
+        }
+
         protected sealed override  void OnDisableProc()
         {
             base.OnDisableProc();

@@ -2,7 +2,6 @@ namespace FigmaToUnityUiToolKit.Internal
 {
     using System;
     using System.Collections.Generic;
-    using DataHub;
     using UnityEngine.UIElements;
 
     /// <summary>
@@ -283,7 +282,7 @@ namespace FigmaToUnityUiToolKit.Internal
         private void OnPointerDown(PointerDownEvent evt)
         {
             // Invoke the configured pointer down callback
-            this.CurrentConfig.OnPointerDown(evt);
+            this.CurrentConfig.OnPointerDown.Invoke(evt);
         }
 
         /// <summary>
@@ -293,7 +292,7 @@ namespace FigmaToUnityUiToolKit.Internal
         private void OnClick(ClickEvent evt)
         {
             // Invoke the configured click callback
-            this.CurrentConfig.OnClick(evt);
+            this.CurrentConfig.OnClick.Invoke(evt);
         }
 
         /// <summary>
@@ -303,7 +302,7 @@ namespace FigmaToUnityUiToolKit.Internal
         private void OnPointerUp(PointerUpEvent evt)
         {
             // Invoke the configured pointer up callback
-            this.CurrentConfig.OnPointerUp(evt);
+            this.CurrentConfig.OnPointerUp.Invoke(evt);
         }
 
         /// <summary>

@@ -176,17 +176,19 @@ namespace FigmaToUnityUiToolKit.Internal
                     return;
                 }
 
-                // Any earlier addressable handle is overwritten without release or unsubscribe, so
-                // only the latest one is released on detach.
-                _assetLoadHandle = Addressables.LoadAssetAsync<T>(key);
-                _assetLoadHandle.Completed += OnAssetLoaded;
-
+                // The listener is added before the load, since a load that is already finished
+                // calls its Completed handler at once.
                 if (_updateEvent == null)
                 {
                     _updateEvent = new UnityEvent<T>();
                 }
 
                 _updateEvent.AddListener(act);
+
+                // Any earlier addressable handle is overwritten without release or unsubscribe, so
+                // only the latest one is released on detach.
+                _assetLoadHandle = Addressables.LoadAssetAsync<T>(key);
+                _assetLoadHandle.Completed += OnAssetLoaded;
             }
         }
     }

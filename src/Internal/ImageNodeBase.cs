@@ -11,6 +11,7 @@ namespace FigmaToUnityUiToolKit.Internal
 
         protected ImageElementNodeBase()
         {
+            _imageAsset = new ImageAsset();
         }
 
         private void UpdateImage(Sprite sprite)

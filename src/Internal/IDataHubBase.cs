@@ -1,0 +1,9 @@
+namespace FigmaToUnityUiToolKit.Internal
+{
+    /// <summary>
+    /// データハブの共通型
+    /// </summary>
+    public interface IDataHubBase
+    {
+    }
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+namespace FigmaToUnityUiToolKit.Internal
+{
+    /// <summary>
+    /// ローカライズ設定 (Resources/LocalizationSettingsAsset)
+    /// </summary>
+    [CreateAssetMenu(fileName = nameof(LocalizationSettingsAsset), menuName = "FigmaToUnityUiToolKit/LocalizationSettingsAsset")]
+    public class LocalizationSettingsAsset : ScriptableObject
+    {
+        /// <summary>
+        /// 画像の既定のローカライズテーブル
+        /// </summary>
+        public string LocalizationTable = Comp.LocalizationTable0;
+
+        /// <summary>
+        /// Resourcesの設定アセットのテーブル名。アセットが無いときは<see cref="Comp.LocalizationTable0"/>
+        /// </summary>
+        public static string GetAssetSetting()
+        {
+            var asset = Resources.Load<LocalizationSettingsAsset>(nameof(LocalizationSettingsAsset));
+            return asset != null ? asset.LocalizationTable : Comp.LocalizationTable0;
+        }
+    }
+}

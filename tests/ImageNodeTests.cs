@@ -1,0 +1,53 @@
+using FigmaToUnityUiToolKit.Internal;
+using UnityEngine;
+using UnityEngine.AddressableAssets;
+using UnityEngine.Localization;
+using UnityEngine.Localization.Settings;
+using UnityEngine.Localization.Tables;
+using UnityEngine.UIElements;
+using Xunit;
+
+namespace FigmaToUnityUiToolKit.Tests
+{
+    public class ImageNodeTests
+    {
+        private static ImageNode Attach(ImageNode image)
+        {
+            new GameObject().AddComponent<UIDocument>().rootVisualElement.Add(image);
+            return image;
+        }
+
+        [Fact]
+        public void Loads_its_sprite_from_addressables_or_its_table_when_attached()
+        {
+            var icon = new Sprite();
+            var flag = new Sprite();
+            var locale = new Locale();
+            Addressables.AddAsset("icons/play", icon);
+            LocalizationTables.AddEntry(locale, "Images", "flag", flag);
+            LocalizationSettings.SelectedLocale = locale;
+
+            Assert.Same(icon, Attach(new ImageNode { FigmaImage = "icons/play" }).sprite);
+            Assert.Same(flag, Attach(new ImageNode { LocalizationTable = "Images", LocalizationKey = "flag" }).sprite);
+            Assert.Null(Attach(new ImageNode { FigmaImage = "icons/missing" }).sprite);
+        }
+
+        [Fact]
+        public void Default_table_comes_from_the_settings_asset_when_there_is_one()
+        {
+            Assert.Equal(Comp.LocalizationTable0, new ImageNode().LocalizationTable);
+
+            var settings = ScriptableObject.CreateInstance<LocalizationSettingsAsset>();
+            settings.LocalizationTable = "Images";
+            Resources.Add(nameof(LocalizationSettingsAsset), settings);
+            try
+            {
+                Assert.Equal("Images", new ImageNode().LocalizationTable);
+            }
+            finally
+            {
+                Resources.Add(nameof(LocalizationSettingsAsset), null);
+            }
+        }
+    }
+}
