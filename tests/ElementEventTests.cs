@@ -49,14 +49,6 @@ namespace FigmaToUnityUiToolKit.Tests
             element.SendEvent(new PointerUpEvent());
         }
 
-        /// <summary>Puts the element on a document's panel and gives the document's root.</summary>
-        private static VisualElement Attach(VisualElement element)
-        {
-            var document = new GameObject().AddComponent<UIDocument>().rootVisualElement;
-            document.Add(element);
-            return document;
-        }
-
         [Theory, MemberData(nameof(Nodes))]
         public void Events_reach_the_node_and_a_binding_hub_only_while_attached(Func<VisualElement> make)
         {
@@ -65,7 +57,7 @@ namespace FigmaToUnityUiToolKit.Tests
             var node = (IFigmaElement)element;
             node.CustomProperty = CustomPropertyKeys.BINDING;
             node.DataConnectorName = "play";
-            var document = Attach(element);
+            var document = Scene.Attach(element);
             node.BindDataConnector(Scene.Hub<RecordingHub>());
 
             SendAll(element);
@@ -80,7 +72,7 @@ namespace FigmaToUnityUiToolKit.Tests
         {
             Calls.Clear();
             var frame = new Frame { CustomProperty = "navigation-button", DataConnectorName = "play" };
-            Attach(frame);
+            Scene.Attach(frame);
             frame.BindDataConnector(Scene.Hub<RecordingHub>());
 
             SendAll(frame);

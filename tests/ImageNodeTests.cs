@@ -4,19 +4,12 @@ using UnityEngine.AddressableAssets;
 using UnityEngine.Localization;
 using UnityEngine.Localization.Settings;
 using UnityEngine.Localization.Tables;
-using UnityEngine.UIElements;
 using Xunit;
 
 namespace FigmaToUnityUiToolKit.Tests
 {
     public class ImageNodeTests
     {
-        private static ImageNode Attach(ImageNode image)
-        {
-            new GameObject().AddComponent<UIDocument>().rootVisualElement.Add(image);
-            return image;
-        }
-
         [Fact]
         public void Loads_its_sprite_from_addressables_or_its_table_when_attached()
         {
@@ -27,9 +20,14 @@ namespace FigmaToUnityUiToolKit.Tests
             LocalizationTables.AddEntry(locale, "Images", "flag", flag);
             LocalizationSettings.SelectedLocale = locale;
 
-            Assert.Same(icon, Attach(new ImageNode { FigmaImage = "icons/play" }).sprite);
-            Assert.Same(flag, Attach(new ImageNode { LocalizationTable = "Images", LocalizationKey = "flag" }).sprite);
-            Assert.Null(Attach(new ImageNode { FigmaImage = "icons/missing" }).sprite);
+            var fromCatalogue = new ImageNode { FigmaImage = "icons/play" };
+            var fromTable = new ImageNode { LocalizationTable = "Images", LocalizationKey = "flag" };
+            var missing = new ImageNode { FigmaImage = "icons/missing" };
+            foreach (var image in new[] { fromCatalogue, fromTable, missing }) Scene.Attach(image);
+
+            Assert.Same(icon, fromCatalogue.sprite);
+            Assert.Same(flag, fromTable.sprite);
+            Assert.Null(missing.sprite);
         }
 
         [Fact]

@@ -34,6 +34,14 @@ namespace FigmaToUnityUiToolKit.Tests
             return root;
         }
 
+        /// <summary>Puts the element on a document's panel and gives the document's root.</summary>
+        public static VisualElement Attach(VisualElement element)
+        {
+            var document = new GameObject().AddComponent<UIDocument>().rootVisualElement;
+            document.Add(element);
+            return document;
+        }
+
         public static T Get<T>(this DataHub hub, string name) where T : DataConnector => (T)hub.GetDataConnector(name);
     }
 }
