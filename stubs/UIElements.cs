@@ -215,7 +215,7 @@ namespace UnityEngine.UIElements
             var type = AppDomain.CurrentDomain.GetAssemblies()
                 .Where(a => a.GetReferencedAssemblies().Any(r => r.Name == engine.GetName().Name))
                 .SelectMany(a => a.GetTypes())
-                .FirstOrDefault(t => t.GetCustomAttribute<UxmlElementAttribute>() is { } a && (a.name ?? t.Name) == tag);
+                .FirstOrDefault(t => t.GetCustomAttribute<UxmlElementAttribute>(false) is { } a && (a.name ?? t.Name) == tag);
             if (type == null)
             {
                 Debug.LogError($"UXML: no element is registered as '{tag}'.");
