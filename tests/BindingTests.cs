@@ -108,6 +108,33 @@ namespace FigmaToUnityUiToolKit.Tests
             Assert.Null(root.GetElement<TextNode>("1:2"));
         }
 
+        private class CountingText : TextNode { public int Changes; protected override void OnDataPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) => Changes++; }
+        private class CountingButton : ButtonNode { public int Changes; protected override void OnDataPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) => Changes++; }
+
+        public static TheoryData<Func<VisualElement>, Func<VisualElement, int>> Counters => new()
+        {
+            { () => new CountingText(), e => ((CountingText)e).Changes },
+            { () => new CountingButton(), e => ((CountingButton)e).Changes },
+        };
+
+        [Theory, MemberData(nameof(Counters))]
+        public void A_node_bound_before_it_is_attached_hears_each_change_once_and_none_once_detached(Func<VisualElement> make, Func<VisualElement, int> changes)
+        {
+            var hub = Scene.Hub(new DataConnector_Address("title"));
+            var element = make();
+            var node = (IFigmaElement)element;
+            node.DataConnectorName = "title";
+            node.BindDataConnector(hub);
+            var document = Scene.Attach(element);
+
+            hub.Get<DataConnector_Address>("title").Value = "Start";
+            Assert.Equal(1, changes(element));
+
+            document.Clear();
+            hub.Get<DataConnector_Address>("title").Value = "Stop";
+            Assert.Equal(1, changes(element));
+        }
+
         [Fact]
         public void A_detached_text_follows_neither_its_connector_nor_the_locale()
         {

@@ -10,7 +10,7 @@ namespace FigmaToUnityUiToolKit.Tests
     public class DataHubRootTests
     {
         private const string Document =
-            "<FrameNode figma-id='1:1'><TextNode figma-id='1:2' figma-component='Title'/><ButtonNode figma-id='1:3'/></FrameNode>";
+            "<FrameNode figma-id='1:1'><TextNode figma-id='1:2' figma-component='Title'/><ButtonNode figma-id='1:3' figma-component='Title'/></FrameNode>";
 
         public static TheoryData<Func<DataHubRoot, List<VisualElement>>> Listings => new()
         {
@@ -57,8 +57,9 @@ namespace FigmaToUnityUiToolKit.Tests
             var text = FigmaElementCaches.GetElement<TextNode>(document, SearchKeyType.FigmaComponent, "Title");
 
             Assert.Equal("1:2", text.FigmaID);
-            // A cached element is returned only as the type it is.
-            Assert.Null(FigmaElementCaches.GetElement<ButtonNode>(document, SearchKeyType.FigmaComponent, "Title"));
+            // A component key that several elements share answers each type with an element of that type.
+            Assert.Equal("1:3", FigmaElementCaches.GetElement<ButtonNode>(document, SearchKeyType.FigmaComponent, "Title").FigmaID);
+            Assert.Null(FigmaElementCaches.GetElement<ImageNode>(document, SearchKeyType.FigmaComponent, "Title"));
             Assert.Null(FigmaElementCaches.GetElement<TextNode>(null, SearchKeyType.FigmaID, "1:2"));
             Assert.Empty(FigmaElementCaches.GetAllElements(null));
 

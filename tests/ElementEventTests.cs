@@ -65,6 +65,29 @@ namespace FigmaToUnityUiToolKit.Tests
             SendAll(element);
 
             Assert.Equal(new[] { "click", "hub click play", "down", "hub down play", "up", "hub up play" }, Calls);
+
+            // Attached again, the node takes its events and forwards them to the hub as before.
+            Calls.Clear();
+            document.Add(element);
+            SendAll(element);
+
+            Assert.Equal(new[] { "click", "hub click play", "down", "hub down play", "up", "hub up play" }, Calls);
+        }
+
+        [Theory, MemberData(nameof(Nodes))]
+        public void A_node_bound_before_it_is_attached_takes_its_events_once_attached(Func<VisualElement> make)
+        {
+            Calls.Clear();
+            var element = make();
+            var node = (IFigmaElement)element;
+            node.CustomProperty = CustomPropertyKeys.BINDING;
+            node.DataConnectorName = "play";
+            node.BindDataConnector(Scene.Hub<RecordingHub>());
+            Scene.Attach(element);
+
+            SendAll(element);
+
+            Assert.Equal(new[] { "hub click play", "click", "hub down play", "down", "hub up play", "up" }, Calls);
         }
 
         [Fact]
@@ -111,10 +134,20 @@ namespace FigmaToUnityUiToolKit.Tests
             Assert.Equal(new[] { false, true, true, true }, new[] { "a", "b", "c", "design" }.Select(element.ClassListContains));
             Assert.Throws<ArgumentNullException>(() => apply(elementEvent, null));
 
+            // A config that disables the click takes the handler off; enabling it again puts it back once.
+            var off = Config("c");
+            off.EnableClick = false;
+            apply(elementEvent, off);
+            element.SendEvent(new ClickEvent());
+            Assert.Equal(1, clicks);
+            apply(elementEvent, Config("c"));
+            element.SendEvent(new ClickEvent());
+            Assert.Equal(2, clicks);
+
             elementEvent.Dispose();
             element.SendEvent(new ClickEvent());
 
-            Assert.Equal(1, clicks);
+            Assert.Equal(2, clicks);
             Assert.Equal(new[] { false, false, true }, new[] { "b", "c", "design" }.Select(element.ClassListContains));
         }
     }

@@ -52,6 +52,9 @@ namespace FigmaToUnityUiToolKit.Internal
         }
 
         private ElementEvent ElementEvent { get; set; }
+        // Applies the bound hub's custom property handlers again on each attach, since detach
+        // disposes them with the event helper.
+        private System.Action _applyCustomProperty;
 
         /// <summary>
         /// Subclasses can override to handle data property change notificationss.
@@ -160,6 +163,7 @@ namespace FigmaToUnityUiToolKit.Internal
             // Click and pointer listeners are wired fresh on every attach, because detach disposes
             // the ElementEvent.
             this.ElementEvent.ApplyConfig(config);
+            this._applyCustomProperty?.Invoke();
 
             // Call any subclass-specific logic
             OnAttachedToPanelInner(evt);
@@ -183,10 +187,13 @@ namespace FigmaToUnityUiToolKit.Internal
         /// </summary>
         protected virtual void OnAttachedToPanelInner(AttachToPanelEvent evt)
         {
-            // Binding here and again in BindDataConnector means a connector set before attach is
-            // bound twice, once per path.
+            // A connector set through BindDataConnector is bound again here after a detach; it is
+            // unbound first, so a connector set before attach is bound once.
             if (this.DataHubConnectorBase != null)
+            {
+                this.DataHubConnectorBase.Unbind(OnDataPropertyChanged);
                 this.DataHubConnectorBase.Bind(OnDataPropertyChanged);
+            }
 
             // Rebuilt on each attach because detach nulls both localized references; changes made
             // to the table and key properties while detached take effect here.
@@ -240,6 +247,7 @@ namespace FigmaToUnityUiToolKit.Internal
             {
                 this.ElementEvent = new ElementEvent(this);
             }
+            this._applyCustomProperty = () => this.ElementEvent.ApplyCustomProperty(hub);
             this.ElementEvent.ApplyCustomProperty(hub);
         }
 

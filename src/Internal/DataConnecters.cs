@@ -261,12 +261,15 @@ namespace FigmaToUnityUiToolKit.Internal
         /// <inheritdoc/>
         protected override DataHubConnectorBase CloneInner()
         {
-            // Unlike the other connectors, this clone shares the same CostomProperty object, so
-            // changing its list through one connector also shows through the other, and neither
-            // raises a change event.
+            // Like the other connectors, the clone copies the list and its pairs into new objects,
+            // so editing one connector's properties leaves the other untouched. A null Value
+            // makes this throw.
             var newConnector = new DataConnector_CostomProperty(Name)
             {
-                _value = Value
+                _value = new CostomProperty()
+                {
+                    Properties = Value.Properties?.ConvertAll(pair => new CostomPropertyPair() { Key = pair.Key, Value = pair.Value })
+                }
             };
             return newConnector;
         }

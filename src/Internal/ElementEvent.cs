@@ -24,8 +24,8 @@ namespace FigmaToUnityUiToolKit.Internal
 
         /// <summary>
         /// Each flag guards one handler so repeated ApplyConfig calls register it at most once. A
-        /// flag only ever turns on through ManageEventRegistration and is reset only in Dispose, so
-        /// a later config that disables an event leaves the earlier handler attached.
+        /// later config that disables an event unregisters the handler and turns its flag off, and
+        /// Dispose resets them all.
         /// </summary>
         private bool _isClickRegistered;
         private bool _isPointerDownRegistered;
@@ -272,6 +272,13 @@ namespace FigmaToUnityUiToolKit.Internal
                     // were involved.
                     this._unregisterActions.Add(unregisterActions);
                 }
+            }
+            // A handler that should no longer be active is taken off; its recorded unregister
+            // action stays, and running it again in Dispose removes nothing.
+            else if (!shouldBeActive && isRegisteredFlag)
+            {
+                unregisterActions?.Invoke();
+                isRegisteredFlag = false;
             }
         }
 

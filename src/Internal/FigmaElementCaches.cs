@@ -79,12 +79,11 @@ namespace FigmaToUnityUiToolKit.Internal
             if (rootCache.TryGetValue(rootKey, out var cachedElement))
             {
                 // An element with no panel has been detached from its tree; returning it would
-                // hand back a dead reference, so it is evicted and searched again.
-                if (cachedElement != null && cachedElement.panel != null)
+                // hand back a dead reference, so it is evicted and searched again. The key does
+                // not include T, so an element of another type than T is evicted and T searched.
+                if (cachedElement is T typedElement && cachedElement.panel != null)
                 {
-                    // A cached element of another type than T yields null here without a fresh
-                    // search, because the key does not include T.
-                    return cachedElement as T;
+                    return typedElement;
                 }
 
                 // stale cache -> remove

@@ -42,6 +42,9 @@ namespace FigmaToUnityUiToolKit.Internal
     public class FrameNodeBase : VisualElement, IFigmaElement
     {
         private ElementEvent ElementEvent { get; set; }
+        // Applies the bound hub's custom property handlers again on each attach, since detach
+        // disposes them with the event helper.
+        private System.Action _applyCustomProperty;
         public string FigmaID { get; set; }
         public string FigmaComponent { get; set; }
         public string CustomProperty { get; set; }
@@ -65,6 +68,7 @@ namespace FigmaToUnityUiToolKit.Internal
             eventConf.OnPointerDown.AddListener(OnPointerDown);
             eventConf.OnPointerUp.AddListener(OnPointerUp);
             this.ElementEvent.ApplyConfig(eventConf);
+            this._applyCustomProperty?.Invoke();
 
             OnAttachedToPanelInner(evt);
         }
@@ -138,6 +142,7 @@ namespace FigmaToUnityUiToolKit.Internal
 
             // Binding can happen before attach, so the event helper is created here if absent.
             this.ElementEvent ??= new ElementEvent(this);
+            this._applyCustomProperty = () => this.ElementEvent.ApplyCustomProperty(hub);
             this.ElementEvent.ApplyCustomProperty(hub);
         }
     }

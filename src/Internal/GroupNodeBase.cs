@@ -12,6 +12,9 @@ namespace FigmaToUnityUiToolKit.Internal
     {
         protected virtual void OnDataPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) { }
         private ElementEvent ElementEvent { get; set; }
+        // Applies the bound hub's custom property handlers again on each attach, since detach
+        // disposes them with the event helper.
+        private System.Action _applyCustomProperty;
         protected virtual void OnAttachedToPanelInner(AttachToPanelEvent evt) { }
         protected virtual void OnDetachFromPanelInner(DetachFromPanelEvent evt) { }
 
@@ -61,6 +64,7 @@ namespace FigmaToUnityUiToolKit.Internal
             eventConfig.OnPointerUp.AddListener(OnPointerUp);
 
             ElementEvent.ApplyConfig(eventConfig);
+            _applyCustomProperty?.Invoke();
             // Subclass attach logic runs only after the click and pointer listeners are in place.
             OnAttachedToPanelInner(evt);
         }
@@ -84,6 +88,7 @@ namespace FigmaToUnityUiToolKit.Internal
                 ElementEvent = new ElementEvent(this);
             }
 
+            _applyCustomProperty = () => ElementEvent.ApplyCustomProperty(hub);
             ElementEvent.ApplyCustomProperty<T>(hub);
         }
 

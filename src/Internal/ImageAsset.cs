@@ -224,6 +224,7 @@ namespace FigmaToUnityUiToolKit.Internal
             {
                 ElementEvent = new ElementEvent(this);
             }
+            _applyCustomProperty = () => ElementEvent.ApplyCustomProperty(hub);
             ElementEvent.ApplyCustomProperty(hub);
         }
 
@@ -266,6 +267,7 @@ namespace FigmaToUnityUiToolKit.Internal
             evtConfig.OnPointerDown.AddListener(OnPointerDown);
             evtConfig.OnPointerUp.AddListener(OnPointerUp);
             ElementEvent.ApplyConfig(evtConfig);
+            _applyCustomProperty?.Invoke();
             OnAttachedToPanelInner(evt);
         }
         
@@ -282,6 +284,9 @@ namespace FigmaToUnityUiToolKit.Internal
         }
 
         Internal.ElementEvent ElementEvent { get; set; }
+        // Applies the bound hub's custom property handlers again on each attach, since detach
+        // disposes them with the event helper.
+        private System.Action _applyCustomProperty;
         public ProgressBarNodeBase()
         {
             // OnInitialize runs inside the base constructor, before any subclass constructor body,

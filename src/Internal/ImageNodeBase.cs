@@ -39,6 +39,9 @@ namespace FigmaToUnityUiToolKit.Internal
         public string CustomProperty { get; set; }
 
         private ElementEvent ElementEvent { get; set; }
+        // Applies the bound hub's custom property handlers again on each attach, since detach
+        // disposes them with the event helper.
+        private System.Action _applyCustomProperty;
 
 
         public void BindDataConnector<T>(DataHubBase<T> hub)
@@ -63,6 +66,7 @@ namespace FigmaToUnityUiToolKit.Internal
                 ElementEvent = new ElementEvent(this);
             }
 
+            _applyCustomProperty = () => ElementEvent.ApplyCustomProperty(hub);
             ElementEvent.ApplyCustomProperty<T>(hub);
         }
 
@@ -131,6 +135,7 @@ namespace FigmaToUnityUiToolKit.Internal
             eventConfig.OnPointerDown.AddListener(OnPointerDown);
             eventConfig.OnPointerUp.AddListener(OnPointerUp);
             ElementEvent.ApplyConfig(eventConfig);
+            _applyCustomProperty?.Invoke();
 
             // Image and localization loading start only after event forwarding is configured.
             OnAttachedToPanelInner(evt);

@@ -37,6 +37,7 @@ namespace FigmaToUnityUiToolKit.Internal
             // A fresh config is built on every attach because detach disposes the helper and
             // clears it.
             this.ElementEvent.ApplyConfig(config);
+            this._applyCustomProperty?.Invoke();
             OnAttachedToPanelInner(evt);
         }
 
@@ -73,6 +74,9 @@ namespace FigmaToUnityUiToolKit.Internal
         }
 
         private ElementEvent ElementEvent { get; set; }
+        // Applies the bound hub's custom property handlers again on each attach, since detach
+        // disposes them with the event helper.
+        private System.Action _applyCustomProperty;
 
         public string FigmaID { get; set; }
 
@@ -115,6 +119,7 @@ namespace FigmaToUnityUiToolKit.Internal
                 this.ElementEvent = new ElementEvent(this);
             }
 
+            this._applyCustomProperty = () => this.ElementEvent.ApplyCustomProperty(hub);
             this.ElementEvent.ApplyCustomProperty(hub);
         }
     }

@@ -43,6 +43,7 @@ namespace FigmaToUnityUiToolKit.Internal
                 this.ElementEvent = new ElementEvent(this);
             }
 
+            this._applyCustomProperty = () => this.ElementEvent.ApplyCustomProperty(hub);
             this.ElementEvent.ApplyCustomProperty(hub);
         }
 
@@ -62,6 +63,9 @@ namespace FigmaToUnityUiToolKit.Internal
         public string CustomProperty { get; set; }
 
         private ElementEvent ElementEvent { get; set; }
+        // Applies the bound hub's custom property handlers again on each attach, since detach
+        // disposes them with the event helper.
+        private System.Action _applyCustomProperty;
 
         public virtual void OnPointerUp(PointerUpEvent evt)
         {
@@ -106,6 +110,7 @@ namespace FigmaToUnityUiToolKit.Internal
             // Handlers are applied again on every attach because each detach disposes the previous
             // helper.
             this.ElementEvent.ApplyConfig(config);
+            this._applyCustomProperty?.Invoke();
             OnAttachedToPanelInner(evt);
         }
 

@@ -53,30 +53,35 @@ namespace FigmaToUnityUiToolKit.Internal
         }
 
         /// <summary>
-        /// The null check keeps a helper already made by BindDataConnector, so handlers are only
-        /// configured when no helper exists yet.
+        /// The null check keeps a helper already made by BindDataConnector; the handlers are
+        /// configured on it either way.
         /// </summary>
         private void OnAttachToPanel(AttachToPanelEvent evt)
         {
             if (this.ElementEvent == null)
             {
                 this.ElementEvent = new ElementEvent(this);
-                var config = new ElementEventConfigData()
-                {
-                    EnableClick = true,
-                    EnablePointerDown = true,
-                    EnablePointerUp = true,
-                };
-                config.OnClick.AddListener(OnClick);
-                config.OnPointerDown.AddListener(OnPointerDown);
-                config.OnPointerUp.AddListener(OnPointerUp);
-                this.ElementEvent.ApplyConfig(config);
             }
+
+            var config = new ElementEventConfigData()
+            {
+                EnableClick = true,
+                EnablePointerDown = true,
+                EnablePointerUp = true,
+            };
+            config.OnClick.AddListener(OnClick);
+            config.OnPointerDown.AddListener(OnPointerDown);
+            config.OnPointerUp.AddListener(OnPointerUp);
+            this.ElementEvent.ApplyConfig(config);
+            this._applyCustomProperty?.Invoke();
 
             OnAttachedToPanelInner(evt);
         }
 
         private ElementEvent ElementEvent { get; set; }
+        // Applies the bound hub's custom property handlers again on each attach, since detach
+        // disposes them with the event helper.
+        private System.Action _applyCustomProperty;
         public string FigmaComponent { get; set; }
 
         public DataHubConnectorBase DataHubConnectorBase { get; set; }
@@ -107,8 +112,8 @@ namespace FigmaToUnityUiToolKit.Internal
                 this.DataHubConnectorBase.Bind(OnDataPropertyChanged);
             }
 
-            // A helper created here has no click or pointer config, and a later attach will not
-            // add one because it is no longer null.
+            this._applyCustomProperty = () => this.ElementEvent.ApplyCustomProperty(hub);
+            // A helper created here has no click or pointer config until a later attach adds it.
             if (this.ElementEvent != null)
             {
                 this.ElementEvent.ApplyCustomProperty(hub);

@@ -28,6 +28,9 @@ namespace FigmaToUnityUiToolKit.Internal
         
         public DataHubConnectorBase DataHubConnectorBase { get; set; }
         private ElementEvent ElementEvent { get; set; }
+        // Applies the bound hub's custom property handlers again on each attach, since detach
+        // disposes them with the event helper.
+        private System.Action _applyCustomProperty;
         private bool _isLocaleChangedHandlerRegistered = false;
 
         public TextNodeBase()
@@ -113,8 +116,8 @@ namespace FigmaToUnityUiToolKit.Internal
 
         private void OnAttachToPanel(AttachToPanelEvent evt)
         {
-            // Kept across reattach when created earlier by BindDataConnector, so custom properties
-            // applied there survive.
+            // Kept when created earlier by BindDataConnector; the custom properties applied there
+            // are applied again below after a detach.
             if (ElementEvent == null)
             {
                 ElementEvent = new ElementEvent(this);
@@ -134,17 +137,19 @@ namespace FigmaToUnityUiToolKit.Internal
             // Handlers are wired on every attach because detach disposes the event helper and sets
             // it to null.
             ElementEvent.ApplyConfig(config);
+            _applyCustomProperty?.Invoke();
 
             OnAttachedToPanelInner(evt);
         }
         
         protected virtual void OnAttachedToPanelInner(AttachToPanelEvent evt)
         {
-            // A connector set through BindDataConnector is bound again here, so after a
-            // bind-then-attach it is bound twice until detach unbinds it once.
+            // A connector set through BindDataConnector is bound again here after a detach; it is
+            // unbound first, so after a bind-then-attach it is bound once.
             bool hasHub = (DataHubConnectorBase != null);
             if (hasHub)
             {
+                DataHubConnectorBase.Unbind(OnDataPropertyChanged);
                 DataHubConnectorBase.Bind(OnDataPropertyChanged);
             }
 
@@ -278,6 +283,7 @@ namespace FigmaToUnityUiToolKit.Internal
                 ElementEvent = new ElementEvent(this);
             }
 
+            _applyCustomProperty = () => ElementEvent.ApplyCustomProperty(hub);
             ElementEvent.ApplyCustomProperty(hub);
         }
     }

@@ -31,6 +31,7 @@ namespace FigmaToUnityUiToolKit.Internal
             eventConfig.OnPointerDown.AddListener(OnPointerDown);
             eventConfig.OnPointerUp.AddListener(OnPointerUp);
             ElementEvent.ApplyConfig(eventConfig);
+            _applyCustomProperty?.Invoke();
             // Runs after the event config is applied, so subclasses see handlers already wired.
             OnAttachedToPanelInner(evt);
         }
@@ -75,6 +76,9 @@ namespace FigmaToUnityUiToolKit.Internal
 
         public string CustomProperty { get; set; }
         private ElementEvent ElementEvent { get; set; }
+        // Applies the bound hub's custom property handlers again on each attach, since detach
+        // disposes them with the event helper.
+        private System.Action _applyCustomProperty;
 
 
 
@@ -112,6 +116,7 @@ namespace FigmaToUnityUiToolKit.Internal
                 ElementEvent = new ElementEvent(this);
             }
 
+            _applyCustomProperty = () => ElementEvent.ApplyCustomProperty(hub);
             ElementEvent.ApplyCustomProperty<T>(hub);
         }
 

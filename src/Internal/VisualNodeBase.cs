@@ -15,6 +15,9 @@ namespace FigmaToUnityUiToolKit.Internal
         public string DataConnectorName { get; set; }
         public DataHubConnectorBase DataHubConnectorBase { get; set; }
         private ElementEvent ElementEvent { get; set; }
+        // Applies the bound hub's custom property handlers again on each attach, since detach
+        // disposes them with the event helper.
+        private System.Action _applyCustomProperty;
 
         public VisualNodeBase()
         {
@@ -46,6 +49,7 @@ namespace FigmaToUnityUiToolKit.Internal
             eventConfig.OnPointerDown.AddListener(OnPointerDown);
             eventConfig.OnPointerUp.AddListener(OnPointerUp);
             ElementEvent.ApplyConfig(eventConfig);
+            _applyCustomProperty?.Invoke();
             OnAttachedToPanelInner(evt);
         }
 
@@ -66,6 +70,7 @@ namespace FigmaToUnityUiToolKit.Internal
             }
 
             ElementEvent ??= new ElementEvent(this);
+            _applyCustomProperty = () => ElementEvent.ApplyCustomProperty(hub);
             ElementEvent.ApplyCustomProperty(hub);
         }
     }
