@@ -55,8 +55,7 @@ namespace FigmaToUnityUiToolKit
         {
             // Lookups go through FigmaElementCaches keyed by the root element, so results may come
             // from a cache filled earlier.
-            var elements = FigmaElementCaches.GetAllElements(uiDocument.rootVisualElement);
-            return elements;
+            return FigmaElementCaches.GetAllElements(uiDocument.rootVisualElement);
         }
 
         /// <summary>
@@ -69,16 +68,14 @@ namespace FigmaToUnityUiToolKit
         {
             // Searches by the figma-id attribute under this document's root; the cached lookup
             // decides what a missing id or a type mismatch returns.
-            var element = FigmaElementCaches.GetElement<T>(uiDocument.rootVisualElement, SearchKeyType.FigmaID, figmaId);
-            return element;
+            return FigmaElementCaches.GetElement<T>(uiDocument.rootVisualElement, SearchKeyType.FigmaID, figmaId);
         }
         #endregion
         #region Method
 
         public List<VisualElement> GetAllElement()
         {
-            var elements = FigmaElementCaches.GetAllElements(uiDocument.rootVisualElement);
-            return elements;
+            return FigmaElementCaches.GetAllElements(uiDocument.rootVisualElement);
         }
 
         /// <summary>
@@ -108,20 +105,17 @@ namespace FigmaToUnityUiToolKit
 
         public List<VisualElement> GetElements()
         {
-            var elements = FigmaElementCaches.GetAllElements(uiDocument.rootVisualElement);
-            return elements;
+            return FigmaElementCaches.GetAllElements(uiDocument.rootVisualElement);
         }
 
         public List<VisualElement> CollectAllElements()
         {
-            var elements = FigmaElementCaches.GetAllElements(uiDocument.rootVisualElement);
-            return elements;
+            return FigmaElementCaches.GetAllElements(uiDocument.rootVisualElement);
         }
 
         public List<VisualElement> FindAllElements()
         {
-            var elements = FigmaElementCaches.GetAllElements(uiDocument.rootVisualElement);
-            return elements;
+            return FigmaElementCaches.GetAllElements(uiDocument.rootVisualElement);
         }
 
         #endregion

@@ -48,8 +48,7 @@ namespace FigmaToUnityUiToolKit.Internal
         public sealed override DataHubConnectorBase Clone()
         {
             // Clone is sealed so every subclass goes through CloneInner and cannot skip it.
-            var connecter = CloneInner();
-            return connecter;
+            return CloneInner();
         }
 
         /// <inheritdoc/>
@@ -76,11 +75,10 @@ namespace FigmaToUnityUiToolKit.Internal
             // The second argument is only a placeholder: the initializer then overwrites _value
             // with this instance's Value. The clone shares the string, which is harmless because
             // strings are immutable.
-            var newConnector = new DataConnector_Address(Name, nameof(Value))
+            return new DataConnector_Address(Name, nameof(Value))
             {
                 _value = Value
             };
-            return newConnector;
         }
     }
 
@@ -135,7 +133,7 @@ namespace FigmaToUnityUiToolKit.Internal
             // The clone gets a new AddressableAsset, so editing the clone's fields leaves this
             // instance untouched. It still reads Value.GroupName, so a Value set to null makes
             // this throw.
-            var newConnector = new DataConnector_AddressableAsset(Name)
+            return new DataConnector_AddressableAsset(Name)
             {
                 _value = new AddressableAsset()
                 {
@@ -143,7 +141,6 @@ namespace FigmaToUnityUiToolKit.Internal
                     Address = Value.Address,
                 }
             };
-            return newConnector;
         }
     }
 
@@ -192,7 +189,7 @@ namespace FigmaToUnityUiToolKit.Internal
         {
             // The clone copies Collection and Key into a new object, so the two connectors do not
             // share state. A null Value makes this throw.
-            var newConnector = new DataConnector_CollectionKey(Name)
+            return new DataConnector_CollectionKey(Name)
             {
                 _value = new CollectionKey()
                 {
@@ -200,7 +197,6 @@ namespace FigmaToUnityUiToolKit.Internal
                     Key = Value.Key
                 }
             };
-            return newConnector;
         }
     }
 
@@ -264,14 +260,13 @@ namespace FigmaToUnityUiToolKit.Internal
             // Like the other connectors, the clone copies the list and its pairs into new objects,
             // so editing one connector's properties leaves the other untouched. A null Value
             // makes this throw.
-            var newConnector = new DataConnector_CostomProperty(Name)
+            return new DataConnector_CostomProperty(Name)
             {
                 _value = new CostomProperty()
                 {
                     Properties = Value.Properties?.ConvertAll(pair => new CostomPropertyPair() { Key = pair.Key, Value = pair.Value })
                 }
             };
-            return newConnector;
         }
     }
 
@@ -330,7 +325,7 @@ namespace FigmaToUnityUiToolKit.Internal
         {
             // The clone copies both the text and font pairs into new objects. Value.Text and
             // Value.Font must not be null, or this throws.
-            var newConnector = new DataConnector_TextSet(Name)
+            return new DataConnector_TextSet(Name)
             {
                 _value = new TextSet()
                 {
@@ -346,7 +341,6 @@ namespace FigmaToUnityUiToolKit.Internal
                     }
                 }
             };
-            return newConnector;
         }
     }
 }

@@ -113,8 +113,7 @@ namespace FigmaToUnityUiToolKit.Internal {
         public override DataHubConnectorBase Clone() {
             // The clone copies only the name. Handlers subscribed to PropertyChanged are not
             // carried over, so the clone starts with no bindings.
-            var obj = new DataConnector(Name);
-            return obj;
+            return new DataConnector(Name);
         }
     }
 }

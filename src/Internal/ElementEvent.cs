@@ -152,11 +152,8 @@ namespace FigmaToUnityUiToolKit.Internal
                 return;
             }
 
-            // Check if the element has custom property
-            var hasCustomProperty = customElement.HasCustomProperty;
-
             // Register event handlers only if custom properties exist
-            if (!hasCustomProperty)
+            if (!customElement.HasCustomProperty)
             {
                 // Without custom properties nothing is registered, so a later call for the same
                 // element can still attach the handlers.
@@ -198,11 +195,8 @@ namespace FigmaToUnityUiToolKit.Internal
         /// </summary>
         public void Dispose()
         {
-            // Check if target element is null before accessing its members
-            var isElementNull = this._targetElement == null;
-
             // Return early if the target element is not available
-            if (isElementNull)
+            if (this._targetElement == null)
             {
                 // The constructor rejects null, so this guard only matters if the field were ever
                 // left unset.

@@ -38,8 +38,7 @@ namespace FigmaToUnityUiToolKit.Internal
 
             // Query with no type or name matches every descendant, and the root itself too, in
             // tree order.
-            var queryBuilder = root.Query();
-            return queryBuilder.ToList();
+            return root.Query().ToList();
         }
 
         public static T GetElement<T>(VisualElement root, SearchKeyType keyType, string keyValue) where T : VisualElement

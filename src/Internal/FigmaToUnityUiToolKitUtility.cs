@@ -12,8 +12,7 @@ namespace FigmaToUnityUiToolKit.Internal
         public static string FigmaIdToStyleClassName(string fileName)
         {
             // Replace any non-alphanumeric character with an underscore
-            string cssString = Regex.Replace(fileName, "[^a-zA-Z0-9]", "_").Replace("\n", "_");
-            return cssString;
+            return Regex.Replace(fileName, "[^a-zA-Z0-9]", "_").Replace("\n", "_");
         }
         /// <summary>
         /// Same mapping as the style class name but with hyphens: "12:34" becomes "12-34".
@@ -21,8 +20,7 @@ namespace FigmaToUnityUiToolKit.Internal
         public static string FigmaIdToCssName(string fileName)
         {
             // Replace any non-alphanumeric character with a hyphen
-            string cssString = Regex.Replace(fileName, "[^a-zA-Z0-9]", "-").Replace("\n", "-");
-            return cssString;
+            return Regex.Replace(fileName, "[^a-zA-Z0-9]", "-").Replace("\n", "-");
         }
 
         /// <summary>
@@ -32,8 +30,7 @@ namespace FigmaToUnityUiToolKit.Internal
         public static string FigmaIdToFileName(string fileName)
         {
             // Replace any character other than letters, digits and dots with an underscore
-            string cssString = Regex.Replace(fileName, "[^a-zA-Z0-9.]", "_").Replace(" ", "_");
-            return cssString;
+            return Regex.Replace(fileName, "[^a-zA-Z0-9.]", "_").Replace(" ", "_");
         }
 
         /// <summary>
@@ -42,8 +39,7 @@ namespace FigmaToUnityUiToolKit.Internal
         public static string FigmaVectorNameToFileName(string fileName)
         {
             // Replace any character other than letters, digits and dots with an underscore
-            string cssString = Regex.Replace(fileName, "[^a-zA-Z0-9.]", "_").Replace(" ", "_");
-            return cssString;
+            return Regex.Replace(fileName, "[^a-zA-Z0-9.]", "_").Replace(" ", "_");
         }
     }
 }

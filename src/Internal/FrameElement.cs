@@ -78,8 +78,7 @@ namespace FigmaToUnityUiToolKit.Internal
             // Subclass teardown runs first, while ElementEvent is still alive.
             OnDetachFromPanelInner(evt);
 
-            var hasElementEvent = this.ElementEvent != null;
-            if (hasElementEvent)
+            if (this.ElementEvent != null)
             {
                 this.ElementEvent.Dispose();
                 this.ElementEvent = null;
@@ -129,12 +128,10 @@ namespace FigmaToUnityUiToolKit.Internal
         {
             // Without a connector name no connector is fetched, but the custom property is still
             // applied below.
-            bool hasConnectorName = !string.IsNullOrEmpty(this.DataConnectorName);
-            if (hasConnectorName)
+            if (!string.IsNullOrEmpty(this.DataConnectorName))
             {
                 this.DataHubConnectorBase = hub.GetDataConnector(this.DataConnectorName);
-                bool hasDataHubConnectorBase = this.DataHubConnectorBase != null;
-                if (hasDataHubConnectorBase)
+                if (this.DataHubConnectorBase != null)
                 {
                     this.DataHubConnectorBase.Bind(OnDataPropertyChanged);
                 }

@@ -208,12 +208,10 @@ namespace FigmaToUnityUiToolKit.Internal
         {
             // With no connector name, data binding is skipped but custom properties are still
             // applied through ElementEvent.
-            var bind = !string.IsNullOrEmpty(DataConnectorName);
-            if (bind)
+            if (!string.IsNullOrEmpty(DataConnectorName))
             {
                 DataHubConnectorBase = hub.GetDataConnector(DataConnectorName);
-                var bindOK = DataHubConnectorBase != null;
-                if (bindOK)
+                if (DataHubConnectorBase != null)
                 {
                     DataHubConnectorBase.Bind(OnDataPropertyChanged);
                 }

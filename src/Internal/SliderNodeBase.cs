@@ -100,14 +100,12 @@ namespace FigmaToUnityUiToolKit.Internal
         /// </summary>
         public void BindDataConnector<T>(DataHubBase<T> hub) where T : DataHubConnectorBase
         {
-            var hasName = !string.IsNullOrEmpty(DataConnectorName);
-            if (hasName)
+            if (!string.IsNullOrEmpty(DataConnectorName))
             {
                 this.DataHubConnectorBase = hub.GetDataConnector(DataConnectorName);
             }
 
-            var hasConnector = this.DataHubConnectorBase != null;
-            if (hasConnector)
+            if (this.DataHubConnectorBase != null)
             {
                 this.DataHubConnectorBase.Bind(OnDataPropertyChanged);
             }

@@ -96,9 +96,8 @@ namespace FigmaToUnityUiToolKit.Internal
 
         private void UpdateFont(Font localizedFont)
         {
-            bool hasFont = (localizedFont != null);
             // A failed or missing font load keeps the current font rather than clearing it.
-            if (hasFont)
+            if (localizedFont != null)
             {
                 style.unityFontDefinition = new StyleFontDefinition(localizedFont);
             }
@@ -146,8 +145,7 @@ namespace FigmaToUnityUiToolKit.Internal
         {
             // A connector set through BindDataConnector is bound again here after a detach; it is
             // unbound first, so after a bind-then-attach it is bound once.
-            bool hasHub = (DataHubConnectorBase != null);
-            if (hasHub)
+            if (DataHubConnectorBase != null)
             {
                 DataHubConnectorBase.Unbind(OnDataPropertyChanged);
                 DataHubConnectorBase.Bind(OnDataPropertyChanged);
@@ -168,8 +166,7 @@ namespace FigmaToUnityUiToolKit.Internal
         {
             OnDetachFromPanelInner(evt);
 
-            bool isNotNull = ElementEvent != null;
-            if (isNotNull)
+            if (ElementEvent != null)
             {
                 ElementEvent.Dispose();
                 ElementEvent = null;
@@ -186,8 +183,7 @@ namespace FigmaToUnityUiToolKit.Internal
                 _isLocaleChangedHandlerRegistered = false;
             }
 
-            bool hasHub = (DataHubConnectorBase != null);
-            if (hasHub)
+            if (DataHubConnectorBase != null)
             {
                 DataHubConnectorBase.Unbind(OnDataPropertyChanged);
             }
@@ -264,15 +260,13 @@ namespace FigmaToUnityUiToolKit.Internal
         public void BindDataConnector<T>(DataHubBase<T> hub) where T : DataHubConnectorBase
         {
             // Without a connector name the hub is still used for custom properties below.
-            bool hasDataConnector = !string.IsNullOrEmpty(DataConnectorName);
-            if (hasDataConnector)
+            if (!string.IsNullOrEmpty(DataConnectorName))
             {
                 // A name the hub does not know leaves DataHubConnectorBase null, and nothing is
                 // bound.
                 DataHubConnectorBase = hub.GetDataConnector(DataConnectorName);
 
-                bool hasHub = (DataHubConnectorBase != null);
-                if (hasHub)
+                if (DataHubConnectorBase != null)
                 {
                     DataHubConnectorBase.Bind(OnDataPropertyChanged);
                 }
