@@ -15,19 +15,19 @@ namespace FigmaToUnityUiToolKit
         /// layout markup reach the shared base state. The attribute name, not the property name, is
         /// the key used in markup.
         /// </summary>
-        [UxmlAttribute("figma-id")] public string FigmaID
+        [UxmlAttribute("figma-id")] public new string FigmaID
         {
             get => base.FigmaID;
             set => base.FigmaID = value;
         }
 
-        [UxmlAttribute("figma-component")] public string FigmaComponent
+        [UxmlAttribute("figma-component")] public new string FigmaComponent
         {
             get => base.FigmaComponent;
             set => base.FigmaComponent = value;
         }
 
-        [UxmlAttribute("figma-custom-property")] public string CustomProperty
+        [UxmlAttribute("figma-custom-property")] public new string CustomProperty
         {
             get => base.CustomProperty;
             set => base.CustomProperty = value;
@@ -36,7 +36,7 @@ namespace FigmaToUnityUiToolKit
         /// <summary>
         /// The connector is stored only by name here; any lookup happens in the base class.
         /// </summary>
-        [UxmlAttribute("data-connector")] public string DataConnectorName
+        [UxmlAttribute("data-connector")] public new string DataConnectorName
         {
             get => base.DataConnectorName;
             set => base.DataConnectorName = value;

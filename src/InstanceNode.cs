@@ -14,19 +14,19 @@ namespace FigmaToUnityUiToolKit
         /// The property redeclares the base member so that it can carry a markup attribute. Get and
         /// set pass straight through, with no checks or conversion.
         /// </summary>
-        [UxmlAttribute("figma-id")] public string FigmaID
+        [UxmlAttribute("figma-id")] public new string FigmaID
         {
             get => base.FigmaID;
             set => base.FigmaID = value;
         }
 
-        [UxmlAttribute("figma-component")] public string FigmaComponent
+        [UxmlAttribute("figma-component")] public new string FigmaComponent
         {
             get => base.FigmaComponent;
             set => base.FigmaComponent = value;
         }
 
-        [UxmlAttribute("figma-custom-property")] public string CustomProperty
+        [UxmlAttribute("figma-custom-property")] public new string CustomProperty
         {
             get => base.CustomProperty;
             set => base.CustomProperty = value;
@@ -35,7 +35,7 @@ namespace FigmaToUnityUiToolKit
         /// <summary>
         /// Empty or null values are passed to the base unchanged.
         /// </summary>
-        [UxmlAttribute("data-connector")] public string DataConnectorName
+        [UxmlAttribute("data-connector")] public new string DataConnectorName
         {
             get => base.DataConnectorName;
             set => base.DataConnectorName = value;
