@@ -33,7 +33,7 @@ namespace FigmaToUnityUiToolKit.Tests
         [Fact]
         public void Default_table_comes_from_the_settings_asset_when_there_is_one()
         {
-            Assert.Equal(Comp.LocalizationTable0, new ImageNode().LocalizationTable);
+            Assert.Equal(LocalizationTableNames.Default, new ImageNode().LocalizationTable);
 
             var settings = ScriptableObject.CreateInstance<LocalizationSettingsAsset>();
             settings.LocalizationTable = "Images";

@@ -11,15 +11,15 @@ namespace FigmaToUnityUiToolKit.Internal
         /// <summary>
         /// 画像の既定のローカライズテーブル
         /// </summary>
-        public string LocalizationTable = Comp.LocalizationTable0;
+        public string LocalizationTable = LocalizationTableNames.Default;
 
         /// <summary>
-        /// Resourcesの設定アセットのテーブル名。アセットが無いときは<see cref="Comp.LocalizationTable0"/>
+        /// Resourcesの設定アセットのテーブル名。アセットが無いときは<see cref="LocalizationTableNames.Default"/>
         /// </summary>
         public static string GetAssetSetting()
         {
             var asset = Resources.Load<LocalizationSettingsAsset>(nameof(LocalizationSettingsAsset));
-            return asset != null ? asset.LocalizationTable : Comp.LocalizationTable0;
+            return asset != null ? asset.LocalizationTable : LocalizationTableNames.Default;
         }
     }
 }

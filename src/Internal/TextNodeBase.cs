@@ -14,9 +14,9 @@ namespace FigmaToUnityUiToolKit.Internal
     /// </summary>
     public class TextNodeBase : Label, IFigmaElement
     {
-        public string LocalizationTable { get; set; } = Comp.LocalizationTable0;
+        public string LocalizationTable { get; set; } = LocalizationTableNames.Default;
         public string LocalizationKey { get; set; }
-        public string FontLocalizationTable { get; set; } = Comp.LocalizationTable0;
+        public string FontLocalizationTable { get; set; } = LocalizationTableNames.Default;
         public string FontLocalizationKey { get; set; }
         public string DataConnectorName { get; set; }
         public string FigmaID { get; set; }

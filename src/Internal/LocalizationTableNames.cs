@@ -3,11 +3,11 @@ namespace FigmaToUnityUiToolKit.Internal
     /// <summary>
     /// ローカライズテーブル名
     /// </summary>
-    public static class Comp
+    public static class LocalizationTableNames
     {
         /// <summary>
         /// テキストとフォントの既定のテーブル
         /// </summary>
-        public const string LocalizationTable0 = "LocalizationTable0";
+        public const string Default = "LocalizationTable0";
     }
 }
