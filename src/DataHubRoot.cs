@@ -22,11 +22,11 @@ namespace FigmaToUnityUiToolKit
         {
             // Only elements implementing IFigmaElement take a connector; other VisualElements are
             // skipped.
-            if (element is IFigmaElement visualElement && visualElement != null)
+            if (element is IFigmaElement figmaElement && figmaElement != null)
             {
                 // Binds the whole hub; the element resolves its own connector, for example by its
                 // data-connector name.
-                visualElement.BindDataConnector(_dataHub);
+                figmaElement.BindDataConnector(_dataHub);
             }
         }
         /// <summary>

@@ -16,10 +16,10 @@ namespace FigmaToUnityUiToolKit.Internal
         private static bool UpdateFrom(object target, DataConnector_Address connector)
         {
             // 接続先がITextSettableを実装していれば実行
-            var textSet = target as ITextSettable;
-            if (textSet != null)
+            var iTextSettable = target as ITextSettable;
+            if (iTextSettable != null)
             {
-                textSet.text = connector.Value;
+                iTextSettable.text = connector.Value;
             }
 
             // Plain text never reports a change, so a text-only update never triggers the
@@ -33,11 +33,11 @@ namespace FigmaToUnityUiToolKit.Internal
         private static bool UpdateFrom(object target, DataConnector_CollectionKey connector)
         {
             // 接続先がITextLocalizableを実装していれば実行
-            var textSet = target as ITextLocalizable;
-            if (textSet != null)
+            var iTextLocalizable = target as ITextLocalizable;
+            if (iTextLocalizable != null)
             {
-                textSet.LocalizationTable = connector.Value.Collection;
-                textSet.LocalizationKey = connector.Value.Key;
+                iTextLocalizable.LocalizationTable = connector.Value.Collection;
+                iTextLocalizable.LocalizationKey = connector.Value.Key;
                 // Returning true makes UpdateProperties refresh the view so the new table and key
                 // take effect.
                 return true;
